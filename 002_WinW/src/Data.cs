@@ -21,6 +21,7 @@ namespace WinW
         {
             Title = Tit;
             Summary = Sum;
+            Link = "";
             Thread = Thd;
         }
         public SysMsg(string Tit, string Sum, string Lin, int Count)
@@ -103,6 +104,7 @@ namespace WinW
             {
                 StreamReader SR = new StreamReader(AppDomain.CurrentDomain.BaseDirectory + "Data\\TiebaboxUser.json");
                 string tbf = SR.ReadToEnd();
+                SR.Close();
                 tbusercs = TBlib.TiebaEncodingHelper.getsubstr(tbf, "{\"cs\":\"", "\",\"un\":\"");
                 tbuser = TBlib.TiebaEncodingHelper.getsubstr(tbf, "\"un\":\"", "\"}");
                 string tf = TBlib.TiebaWebRequestHelper.http("http://localhost/tbbox/client/islogin.php?cs=" + tbusercs);
@@ -110,7 +112,6 @@ namespace WinW
                 {
                     tbuser = "";
                     tbusercs = "";
-                    SR.Close();
                     StreamWriter SW = new StreamWriter(AppDomain.CurrentDomain.BaseDirectory + "Data\\TiebaboxUser.json");
                     SW.Write("{\"cs\":\"" + tbusercs + "\",\"un\":\"" + tbuser + "\"}");
                     SW.Close();

@@ -8,6 +8,8 @@ using System.Drawing.Drawing2D;
 using System.Threading;
 using System.Text.RegularExpressions;
 using System.Security.Cryptography;
+using System.Reflection;
+using Newtonsoft.Json;
 
 using TBlib;
 
@@ -15,6 +17,155 @@ namespace WinW
 {
     public partial class MainW : Form
     {
+        private List<Button> __BMS = new List<Button>();
+        private List<Button> __BMAO = new List<Button>();
+        private List<SysMsg> __SysMsg = new List<SysMsg>();
+        private BDMessage __BDMES = new BDMessage();
+        private BDLogin __bdl = null;
+        private String __Vcode_Md5 = "";
+        private int __MesPage = 0;
+        private SocketHelper __sh = null;
+
+        public MainW()
+        {
+            InitializeComponent();
+        }
+
+        private void MainW_Load(object sender, EventArgs e)
+        {
+            WClass.ReadBDUserData();
+            WClass.ReadBoxSettingData();
+            BDUserData.DIndex = BoxSettingData.__BoxSetting.DIndex;
+            lblUser.Text = "当前账号：" + BDUserData.Get(BDUserData.DIndex).Name;
+            WClass.tbuserrefresh();
+            try { __sh = new SocketHelper(notifyIcon1); }
+            catch (Exception) { }
+            String dir = AppDomain.CurrentDomain.BaseDirectory + "addons";
+            if (Directory.Exists(dir))
+                foreach (String f in Directory.GetFiles(dir, "*.exe")) addons_list.Items.Add(Path.GetFileName(f));
+        }
+
+        private void timer1_Tick(object sender, EventArgs e)
+        {
+            String[] m = __sh == null ? new String[] { } : __sh.GetSMG();
+            if (m.Length == 0) return;
+            __sh.DelSMG();
+            __SysMsg.Add(new SysMsg(m[0], m[1], m[2], __SysMsg.Count));
+            if (label4.ForeColor == Color.FromArgb(255, 255, 255)) label4_Click(null, null);
+        }
+
+        private void label2_Click(object sender, EventArgs e)
+        {
+            label2.ForeColor = Color.FromArgb(255, 255, 255); label4.ForeColor = Color.FromArgb(224, 224, 224);
+            for (int i = 0; i < __BMAO.Count; i++) { __BMAO[i].Visible = false; __BMAO[i].Dispose(); }
+            lblTip.Visible = btnMsgShow.Visible = false;
+            btnMsgAtme.Visible = btnMsgDel.Visible = btnMsgNFans.Visible = btnMsgNFrd.Visible = btnMsgNGood.Visible = btnMsgReply.Visible = true;
+        }
+
+        private void btnLogin_Click(object sender, EventArgs e)
+        {
+            if (__bdl == null) __bdl = new BDLogin(textBox2.Text, textBox3.Text);
+            try
+            {
+                if (__bdl.login(textBox4.Text, __Vcode_Md5))
+                {
+                    BDUser u = new BDUser(); u.Name = __bdl.UserName; u.PassWord = __bdl.PassWord; u.BDUSS = __bdl.BDUSS; u.BDUMsg = Tieba.getUserInfo(__bdl.BDUSS);
+                    BDUserData.Set(u);
+                    WClass.SaveBDUserData();
+                    BDUserData.DIndex = BDUserData.__BDUserArray.Count - 1;
+                    BoxSetting bs = BoxSettingData.__BoxSetting; bs.DIndex = BDUserData.DIndex; BoxSettingData.Set(bs);
+                    WClass.SaveBoxSettingData();
+                    lblUser.Text = "当前账号：" + u.Name;
+                    button1_Click_2(null, null);
+                    MessageBox.Show("登录成功！");
+                }
+                else if (__bdl.NeedVcode)
+                {
+                    String msg = textBox4.Text == "" ? "请输入验证码" : "验证码错误，请重新输入";
+                    __Vcode_Md5 = __bdl.VcodeMd5;
+                    textBox4.Text = "";
+                    pictureBox9.ImageLocation = __bdl.VcodeUrl;
+                    MessageBox.Show(msg);
+                }
+                else
+                {
+                    button1_Click_2(null, null);
+                    MessageBox.Show("登录失败：" + __bdl.ErrorMsg);
+                }
+            }
+            catch (Exception ex)
+            {
+                MessageBox.Show("登录失败：" + ex.Message);
+            }
+        }
+
+        private void btnTbLogin_Click(object sender, EventArgs e)
+        {
+            tbform.tf = new TiebaboxLoginForm();
+            tbform.tf.Show();
+        }
+
+        private void btnPageThd_Click(object sender, EventArgs e)
+        {
+            ShowUserInfoPage(1);
+        }
+
+        private void btnPageReply_Click(object sender, EventArgs e)
+        {
+            ShowUserInfoPage(2);
+        }
+
+        private void btnPageCollection_Click(object sender, EventArgs e)
+        {
+            ShowUserInfoPage(3);
+        }
+
+        /// <summary>
+        /// 页面 1 为自己的主题，2 为自己的回复，3 为 Data\collection.json 中的收藏
+        /// </summary>
+        private void ShowUserInfoPage(int page)
+        {
+            __MesPage = page;
+            BDUser u = BDUserData.Get(BDUserData.DIndex);
+            lstUserInfoPageReply.Visible = page == 1 || page == 2;
+            lstUserInfoPageCollection.Visible = !lstUserInfoPageReply.Visible;
+            ListView lst = lstUserInfoPageReply.Visible ? lstUserInfoPageReply : lstUserInfoPageCollection;
+            String cf = AppDomain.CurrentDomain.BaseDirectory + "Data\\collection.json";
+            List<String[]> items = page != 3 ? Tieba.getMyPost(u.BDUSS, page == 1 ? "thread" : "reply")
+                : File.Exists(cf) ? JsonConvert.DeserializeObject<List<String[]>>(File.ReadAllText(cf)) : new List<String[]>();
+            lst.Items.Clear();
+            foreach (String[] s in items) lst.Items.Add(new ListViewItem(s));
+            wb.Tag = u.Name == "null" ? "" : "http://tieba.baidu.com/home/main?un=" + Uri.EscapeDataString(u.Name);
+            if (wb.Tag.ToString() != "") wb.Navigate(wb.Tag.ToString());
+        }
+
+        private void 运行ToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            if (addons_list.SelectedItem == null) return;
+            String name = addons_list.SelectedItem.ToString();
+            SysMsg sm = null;
+            Thread t = new Thread(new ThreadStart(() => {
+                try
+                {
+                    MethodInfo main = Assembly.LoadFrom(AppDomain.CurrentDomain.BaseDirectory + "addons\\" + name).EntryPoint;
+                    main.Invoke(null, main.GetParameters().Length == 0 ? null : new object[] { new String[] { } });
+                }
+                catch (TargetInvocationException) { }
+                finally
+                {
+                    this.BeginInvoke(new EventHandler((a, d) => {
+                        __SysMsg.Remove(sm);
+                        if (label4.ForeColor == Color.FromArgb(255, 255, 255)) label4_Click(null, null);
+                    }));
+                }
+            }));
+            sm = new SysMsg(name, "扩展正在运行", t);
+            __SysMsg.Add(sm);
+            t.SetApartmentState(ApartmentState.STA);
+            t.IsBackground = true;
+            t.Start();
+            if (label4.ForeColor == Color.FromArgb(255, 255, 255)) label4_Click(null, null);
+        }
         /// <summary>
         /// Copies the look of the hidden btnMsgShow template, but not its Font or handlers. The
         /// index suffix keeps names unique only within one list.
@@ -163,10 +314,10 @@ namespace WinW
 
         private void textBox4_TextChanged(object sender, EventArgs e)
         {
-            // The code is checked only at exactly four characters, and __bdl must already be set
-            // by then. A reply of "0" means accepted and turns the box green. Any other reply
+            // The code is checked only at exactly four characters while a login is under way
+            // (__bdl set). A reply of "0" means accepted and turns the box green. Any other reply
             // turns it red.
-            if (textBox4.Text.Length == 4)
+            if (textBox4.Text.Length == 4 && __bdl != null)
             {
                 if (__bdl.checkvcode(textBox4.Text, __Vcode_Md5) == "0")
                 {
@@ -255,6 +406,8 @@ namespace WinW
         {
             Button btn = (Button)sender;
             SysMsg tsm = (SysMsg)btn.Tag;
+            btnMsgShow.Click -= new EventHandler(btnMsgShow_Click1);
+            btnMsgShow.Click -= new EventHandler(btnMsgShow_Click2);
             // An empty Link marks a running extension, and its Thread is kept in Tag for stopping.
             // Otherwise the SysMsg itself is kept so its Link can be opened.
             if (tsm.Link == "")
@@ -271,7 +424,7 @@ namespace WinW
             }
             btnMsgShow.Location = new Point(10, 10);
             btnMsgShow.Visible = true;
-            // Only btnMsgShow_Click is detached here. The handler added above stays attached.
+            // The handler of an earlier message was detached above, so one click runs one handler.
             btnMsgShow.Click -= new EventHandler(btnMsgShow_Click);
             btnMsgShow.Show();
         }
@@ -284,9 +437,7 @@ namespace WinW
             browser t = new browser(sys.Link);
             t.ShowDialog();
 
-            // sys.Index must still equal this message's position in __SysMsg, or a different entry
-            // is removed.
-            __SysMsg.RemoveAt(sys.Index);
+            __SysMsg.Remove(sys);
             btnMsgShow.Visible = false;
             label4_Click(null, null);
         }

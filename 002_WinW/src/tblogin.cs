@@ -6,6 +6,7 @@ using WinW.Properties;
 
 namespace WinW
 {
+    [System.Runtime.InteropServices.ComVisible(true)]
     public class tblogin
     {
         public void web_tb_callback(string un, string cs)
