@@ -181,6 +181,8 @@ LOGIN_PAGE = """<html><head><meta charset="utf-8"><title>登录贴吧盒子</tit
 
 
 class Handler(BaseHTTPRequestHandler):
+    protocol_version = "HTTP/1.1"
+
     def reply(self, body, ctype="text/plain; charset=utf-8", code=200):
         if isinstance(body, (dict, list)):
             body, ctype = json.dumps(body, ensure_ascii=False), "application/json; charset=utf-8"
@@ -230,6 +232,9 @@ class Handler(BaseHTTPRequestHandler):
                             for p in state["posts"] if p["tid"] == t["tid"])
             return self.reply("<html><head><meta charset='utf-8'></head><body><h1>%s</h1>%s</body></html>"
                               % (html.escape(t["title"]), posts), "text/html; charset=utf-8")
+        if path == "/home/main" and user_by("name", q.get("un")):
+            return self.reply("<html><head><meta charset='utf-8'></head><body><h1>%s</h1></body></html>"
+                              % html.escape(q["un"]), "text/html; charset=utf-8")
         answer = tieba(path, q, user_by("bduss", q.get("BDUSS")))
         if answer is None:
             return self.reply("not found", code=404)

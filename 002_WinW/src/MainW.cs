@@ -89,8 +89,9 @@ namespace WinW
                 }
                 else
                 {
+                    String msg = "登录失败：" + __bdl.ErrorMsg;
                     button1_Click_2(null, null);
-                    MessageBox.Show("登录失败：" + __bdl.ErrorMsg);
+                    MessageBox.Show(msg);
                 }
             }
             catch (Exception ex)
@@ -124,20 +125,24 @@ namespace WinW
         /// 页面 1 为自己的主题，2 为自己的回复，3 为 Data\collection.json 中的收藏
         /// </summary>
         private void ShowUserInfoPage(int page)
-        {
+        { new Thread(new ThreadStart(() => {
             __MesPage = page;
             BDUser u = BDUserData.Get(BDUserData.DIndex);
-            lstUserInfoPageReply.Visible = page == 1 || page == 2;
-            lstUserInfoPageCollection.Visible = !lstUserInfoPageReply.Visible;
-            ListView lst = lstUserInfoPageReply.Visible ? lstUserInfoPageReply : lstUserInfoPageCollection;
             String cf = AppDomain.CurrentDomain.BaseDirectory + "Data\\collection.json";
             List<String[]> items = page != 3 ? Tieba.getMyPost(u.BDUSS, page == 1 ? "thread" : "reply")
                 : File.Exists(cf) ? JsonConvert.DeserializeObject<List<String[]>>(File.ReadAllText(cf)) : new List<String[]>();
-            lst.Items.Clear();
-            foreach (String[] s in items) lst.Items.Add(new ListViewItem(s));
-            wb.Tag = u.Name == "null" ? "" : "http://tieba.baidu.com/home/main?un=" + Uri.EscapeDataString(u.Name);
-            if (wb.Tag.ToString() != "") wb.Navigate(wb.Tag.ToString());
-        }
+
+            this.BeginInvoke(new EventHandler((a, d) => {
+                lstUserInfoPageReply.Visible = page != 3;
+                lstUserInfoPageCollection.Visible = page == 3;
+                ListView lst = page != 3 ? lstUserInfoPageReply : lstUserInfoPageCollection;
+                lst.Items.Clear();
+                foreach (String[] s in items) lst.Items.Add(new ListViewItem(s));
+                wb.Tag = u.Name == "null" ? "" : "http://tieba.baidu.com/home/main?un=" + Uri.EscapeDataString(u.Name);
+                if (wb.Tag.ToString() != "") wb.Navigate(wb.Tag.ToString());
+            }));
+
+        })).Start(); }
 
         private void 运行ToolStripMenuItem_Click(object sender, EventArgs e)
         {
