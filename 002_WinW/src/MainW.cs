@@ -51,6 +51,14 @@ namespace WinW
             if (m.Length == 0) return;
             __sh.DelSMG();
             __SysMsg.Add(new SysMsg(m[0], m[1], m[2], __SysMsg.Count));
+            RefreshSysMsg();
+        }
+
+        /// <summary>
+        /// 系统消息列表正在显示时（label4 为白色）重新绘制它
+        /// </summary>
+        private void RefreshSysMsg()
+        {
             if (label4.ForeColor == Color.FromArgb(255, 255, 255)) label4_Click(null, null);
         }
 
@@ -160,7 +168,7 @@ namespace WinW
                 {
                     this.BeginInvoke(new EventHandler((a, d) => {
                         __SysMsg.Remove(sm);
-                        if (label4.ForeColor == Color.FromArgb(255, 255, 255)) label4_Click(null, null);
+                        RefreshSysMsg();
                     }));
                 }
             }));
@@ -169,7 +177,7 @@ namespace WinW
             t.SetApartmentState(ApartmentState.STA);
             t.IsBackground = true;
             t.Start();
-            if (label4.ForeColor == Color.FromArgb(255, 255, 255)) label4_Click(null, null);
+            RefreshSysMsg();
         }
         /// <summary>
         /// Copies the look of the hidden btnMsgShow template, but not its Font or handlers. The
