@@ -73,6 +73,26 @@ namespace Tests
         }
 
         [Test]
+        public void T0_FirstRunWithoutSettingFileAndNoCurrentAccount()
+        {
+            string setting = File.ReadAllText(Dir + "Data/Setting.json");
+            File.Delete(Dir + "Data/Setting.json");
+            try
+            {
+                WClass.ReadBoxSettingData();
+                Assert.That(BoxSettingData.__BoxSetting.DIndex, Is.EqualTo(0));
+                BDUserData.DIndex = -1;
+                Assert.That(WClass.getmain(), Does.Contain("\"Name\":\"null\""));
+            }
+            finally
+            {
+                File.WriteAllText(Dir + "Data/Setting.json", setting);
+                WClass.ReadBoxSettingData();
+                BDUserData.DIndex = 1;
+            }
+        }
+
+        [Test]
         public void T1_LoginWithCodeSavesAccountAndMakesItCurrent()
         {
             TextBox code = F<TextBox>("textBox4");

@@ -56,14 +56,14 @@ namespace WinW
             bdumsg.User_Detail.TBNum = "";
 
             BDUser a = new BDUser(); a.Name = "null"; a.PassWord = "null"; a.BDUSS = "null"; a.BDUMsg = bdumsg;
-            if (index >= __BDUserArray.Count)
+            if (index < 0 || index >= __BDUserArray.Count)
                 return a;
             else
                 return __BDUserArray[index];
         }
         public static void Set(BDUser _BDUser, int index)
         {
-            if (index >= __BDUserArray.Count)
+            if (index < 0 || index >= __BDUserArray.Count)
                 return;
             else
                 __BDUserArray[index] = _BDUser;
@@ -183,7 +183,7 @@ namespace WinW
             FileStream fs = new FileStream(AppDomain.CurrentDomain.BaseDirectory + "Data\\Setting.json", FileMode.OpenOrCreate);
             StreamReader sw = new StreamReader(fs);
             string t = sw.ReadToEnd();
-            BoxSettingData.Set(Newtonsoft.Json.JsonConvert.DeserializeObject<BoxSetting>(t));
+            BoxSettingData.Set(Newtonsoft.Json.JsonConvert.DeserializeObject<BoxSetting?>(t) ?? new BoxSetting());
             sw.Dispose();
             sw.Close();
             fs.Close();

@@ -660,6 +660,7 @@ namespace WinW
             btnMsgAtme.Visible = btnMsgDel.Visible = btnMsgNFans.Visible = btnMsgNFrd.Visible = btnMsgNGood.Visible = btnMsgReply.Visible = false;
             //清空现有列表
             for (int i = 0; i < __BMAO.Count; i++) { __BMAO[i].Visible = false; __BMAO[i].Dispose(); }
+            __BMAO.Clear();
             //如果没有消息显示提示
             if (__SysMsg.Count == 0)
             {

@@ -25,15 +25,19 @@ namespace WinW
         }
         private void websocket_MessageReceived(object sender, MessageReceivedEventArgs e)
         {
-            string rStr = e.Message;
-            JObject jobj = JObject.Parse(rStr);
-            link = (string)jobj["link"];
-            nf.ShowBalloonTip(5000, (string)jobj["title"], (string)jobj["content"], ToolTipIcon.Info);
-            tStrArr = new string[] {
-                (string)jobj["title"],
-                (string)jobj["content"],
-                (string)jobj["link"]
-            };
+            try
+            {
+                string rStr = e.Message;
+                JObject jobj = JObject.Parse(rStr);
+                link = (string)jobj["link"];
+                nf.ShowBalloonTip(5000, (string)jobj["title"], (string)jobj["content"], ToolTipIcon.Info);
+                tStrArr = new string[] {
+                    (string)jobj["title"],
+                    (string)jobj["content"],
+                    (string)jobj["link"]
+                };
+            }
+            catch (Exception) { }
         }
         private void Nf_BalloonTipClicked(object sender, EventArgs e)
         {
