@@ -125,15 +125,11 @@ namespace WinW
         //json
         public static string BDUserDataToJSON()
         {
-            string __BDUserCSON = "";
-            __BDUserCSON = Newtonsoft.Json.JsonConvert.SerializeObject(BDUserData.__BDUserArray);
-            return __BDUserCSON;
+            return Newtonsoft.Json.JsonConvert.SerializeObject(BDUserData.__BDUserArray);
         }
         public static string getmain()
         {
-            string __BDUserCSON = "";
-            __BDUserCSON = Newtonsoft.Json.JsonConvert.SerializeObject(BDUserData.Get(BDUserData.DIndex));
-            return __BDUserCSON;
+            return Newtonsoft.Json.JsonConvert.SerializeObject(BDUserData.Get(BDUserData.DIndex));
         }
         public static void SaveBDUserData()
         {
@@ -151,19 +147,17 @@ namespace WinW
         public static void ReadBDUserData()
         {
             FileStream fs = new FileStream(AppDomain.CurrentDomain.BaseDirectory + "Data\\Users.json", FileMode.OpenOrCreate);
-            StreamReader sw = new StreamReader(fs);
-            string t = sw.ReadToEnd();
+            StreamReader sr = new StreamReader(fs);
+            string t = sr.ReadToEnd();
             BDUserData.Set(Newtonsoft.Json.JsonConvert.DeserializeObject<List<BDUser>>(t));
-            sw.Dispose();
-            sw.Close();
+            sr.Dispose();
+            sr.Close();
             fs.Close();
         }
 
         public static string BoxSettingToJSON()
         {
-            string __BoxSetting = "";
-            __BoxSetting = Newtonsoft.Json.JsonConvert.SerializeObject(BoxSettingData.__BoxSetting);
-            return __BoxSetting;
+            return Newtonsoft.Json.JsonConvert.SerializeObject(BoxSettingData.__BoxSetting);
         }
         public static void SaveBoxSettingData()
         {
@@ -181,11 +175,11 @@ namespace WinW
         public static void ReadBoxSettingData()
         {
             FileStream fs = new FileStream(AppDomain.CurrentDomain.BaseDirectory + "Data\\Setting.json", FileMode.OpenOrCreate);
-            StreamReader sw = new StreamReader(fs);
-            string t = sw.ReadToEnd();
+            StreamReader sr = new StreamReader(fs);
+            string t = sr.ReadToEnd();
             BoxSettingData.Set(Newtonsoft.Json.JsonConvert.DeserializeObject<BoxSetting?>(t) ?? new BoxSetting());
-            sw.Dispose();
-            sw.Close();
+            sr.Dispose();
+            sr.Close();
             fs.Close();
         }
     }

@@ -447,8 +447,7 @@ namespace WinW
             Button btn = (Button)sender;
             SysMsg sys = (SysMsg)btn.Tag;
 
-            browser t = new browser(sys.Link);
-            t.ShowDialog();
+            new browser(sys.Link).ShowDialog();
 
             __SysMsg.Remove(sys);
             btnMsgShow.Visible = false;
@@ -458,8 +457,7 @@ namespace WinW
         private void btnMsgShow_Click1(object sender, EventArgs e)
         {
             // Only Yes closes the extension. No and Cancel both leave it running.
-            Boolean bol = MessageBox.Show("是否关闭该扩展？这可能导致数据丢失！", "警告",MessageBoxButtons.YesNoCancel) == DialogResult.Yes;
-            if (bol == true)
+            if (MessageBox.Show("是否关闭该扩展？这可能导致数据丢失！", "警告",MessageBoxButtons.YesNoCancel) == DialogResult.Yes)
             {
                 Button btn = (Button)sender;
                 Thread t = (Thread)btn.Tag;
@@ -478,32 +476,27 @@ namespace WinW
 
         private void button2_Click_1(object sender, EventArgs e)
         {
-            String type = "system";
-            ReDelMsg(type);
+            ReDelMsg("system");
         }
 
         private void button3_Click_1(object sender, EventArgs e)
         {
-            String type = "bawu";
-            ReDelMsg(type);
+            ReDelMsg("bawu");
         }
 
         private void button4_Click_1(object sender, EventArgs e)
         {
-            String type = "louzhu";
-            ReDelMsg(type);
+            ReDelMsg("louzhu");
         }
 
         private void button5_Click_1(object sender, EventArgs e)
         {
-            String type = "other";
-            ReDelMsg(type);
+            ReDelMsg("other");
         }
 
         private void button6_Click_1(object sender, EventArgs e)
         {
-            String type = "self";
-            ReDelMsg(type);
+            ReDelMsg("self");
         }
         
         private void ReDelMsg(String type)

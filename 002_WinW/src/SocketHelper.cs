@@ -27,8 +27,7 @@ namespace WinW
         {
             try
             {
-                string rStr = e.Message;
-                JObject jobj = JObject.Parse(rStr);
+                JObject jobj = JObject.Parse(e.Message);
                 link = (string)jobj["link"];
                 nf.ShowBalloonTip(5000, (string)jobj["title"], (string)jobj["content"], ToolTipIcon.Info);
                 tStrArr = new string[] {
